@@ -164,6 +164,27 @@ namespace KodHashDest.Tests
             finally { Environment.SetEnvironmentVariable("PATH", path); Directory.Delete(dir, true); }
         }
 
+        [Fact]
+        public void Job7_ScreenshotModeSavesTheWindowAndExits()
+        {
+            Size Shot(string extra)
+            {
+                string png = Path.Combine(Path.GetTempPath(), "kodhash-" + Guid.NewGuid().ToString("N") + ".png");
+                var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "KodHashDest.exe") + "\" --kyshot=" + png + extra) { UseShellExecute = false };
+                using (var p = Process.Start(start))
+                {
+                    bool exited = p.WaitForExit(60000);
+                    if (!exited) p.Kill();
+                    Assert.True(exited);
+                }
+                using (var img = Image.FromFile(png)) { File.Delete(png); return img.Size; }
+            }
+            Assert.Equal(new Size(1200, 780), Shot(""));
+            var about = Shot(" --kyabout");
+            Assert.InRange(about.Width, 640, 1199);
+            Assert.InRange(about.Height, 200, 779);
+        }
+
         [Theory]
         [InlineData("Base64 dekod", " QWI=\r\n", "Ab")]
         [InlineData("URL kodla", "a b&ç", "a%20b%26%C3%A7")]
