@@ -46,8 +46,8 @@ namespace ObleRio
             var sep = new Panel { Size = new Size(640, 3), Margin = new Padding(0, 14, 0, 10) };
             sep.Paint += (s, e) => {
                 // Same 62 percent red and yellow split as the main window stripe.
-                e.Graphics.FillRectangle(new SolidBrush(Ky.Red), 0, 0, sep.Width * 62 / 100, 3);
-                e.Graphics.FillRectangle(new SolidBrush(Ky.Yellow), sep.Width * 62 / 100, 0, sep.Width, 3);
+                using (var b = new SolidBrush(Ky.Red)) e.Graphics.FillRectangle(b, 0, 0, sep.Width * 62 / 100, 3);
+                using (var b = new SolidBrush(Ky.Yellow)) e.Graphics.FillRectangle(b, sep.Width * 62 / 100, 0, sep.Width, 3);
             };
             pane.Controls.Add(sep);
 
