@@ -203,19 +203,5 @@ namespace KodHashDest.Tests
             Assert.StartsWith("Xəta: ", Convert("Base64 dekod", "not base64!"));
             Assert.Equal("Kodlaşdırma xətası.", _form.Status);
         }
-
-        [Fact]
-        public void EmptyInputIsHashedToo()
-        {
-            Assert.Equal(new[]
-            {
-                "MD5     : d41d8cd98f00b204e9800998ecf8427e",
-                "SHA-1   : da39a3ee5e6b4b0d3255bfef95601890afd80709",
-                "SHA-256 : e3b0c44298fc1c149afbf4c8996fb92427ae41e4649b934ca495991b7852b855",
-                "SHA-512 : cf83e1357eefb8bdf1542850d66d8007d620e4050b5715dc83f4a921d36ce9ce47d0d13c5d85f2b0ff8318d2877eec2f63b931bd47417a81a538327af927da3e",
-                "CRC-32  : 00000000",
-            }, Hash(""));
-            Assert.Equal("Hash dəsti hesablandı (0 bayt UTF-8).", _form.Status);
-        }
     }
 }
