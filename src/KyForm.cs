@@ -95,7 +95,7 @@ namespace ObleRio
                     try { await PrepareShotAsync(); } catch { }
                     await Task.Delay(1500);
                     // Defaults to this form when no child window was shown through ShowCentered.
-                    Form target = ShotTarget ?? (Form)this;
+                    Form target = ShotTarget ?? this;
                     if (about)
                     {
                         var a = new KyAbout(_title, _subtitle, _aboutText) { StartPosition = FormStartPosition.CenterParent };
