@@ -20,8 +20,8 @@ namespace ObleRio
 
             // MaximumSize with height 0 limits only the width, so long text wraps and the label
             // grows taller.
-            Label L(string t, Font p, Color c, int w, Padding m) =>
-                new Label { Text = t, Font = p, ForeColor = c, AutoSize = true, MaximumSize = new Size(w, 0), Margin = m };
+            Label L(string t, Font f, Color c, int w, Padding m) =>
+                new Label { Text = t, Font = f, ForeColor = c, AutoSize = true, MaximumSize = new Size(w, 0), Margin = m };
 
             var pane = new TableLayoutPanel
             {
